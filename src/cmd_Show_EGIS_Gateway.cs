@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using ESRI.ArcGIS.Desktop.AddIns;
-using ESRI.ArcGIS.ADF.BaseClasses;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.esriSystem;
@@ -45,8 +44,8 @@ namespace EGISGatewayAddIn
         /// Both images load when the type is first used. A missing file fails the type initializer,
         /// making the class unusable.
         /// </summary>
-        private static Bitmap m_OpenImage = new Bitmap(GenUtil.GetProgramPath() + "\\Images\\" + "cmd_Show_EGIS_Gateway_color.png"); //16x16
-        private static Bitmap m_ClosedImage = new Bitmap(GenUtil.GetProgramPath() + "\\Images\\" + "cmd_Show_EGIS_Gateway_grey.png");
+        private static Bitmap m_OpenImage = new Bitmap(GenUtil.GetProgramPath() + "/Images/" + "cmd_Show_EGIS_Gateway_color.png"); //16x16
+        private static Bitmap m_ClosedImage = new Bitmap(GenUtil.GetProgramPath() + "/Images/" + "cmd_Show_EGIS_Gateway_grey.png");
         private static ICommandItem m_HideShowButton;
 
         public static void ForceRefresh()

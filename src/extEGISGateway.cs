@@ -18,6 +18,13 @@ namespace EGISGatewayAddIn
         {
         }
 
+        protected override void OnStartup()
+        {
+            ArcMap.Events.NewDocument += ArcMap_NewDocument;
+            ArcMap.Events.OpenDocument += ArcMap_OpenDocument;
+            ArcMap.Events.BeforeCloseDocument += ArcMap_BeforeCloseDocument;
+        }
+
         /// <summary>
         /// An opened document gets the menu entry but keeps whatever panel state the user had.
         /// </summary>
