@@ -27,8 +27,7 @@ namespace EGISGatewayAddIn.Tests
         public Host()
         {
             Directory.CreateDirectory(FeedFolder);
-            WriteFeed("PRIVONOR-Announcements", Item("Future news", "Dated after the last use.", null, 2099),
-                Item("Old news", "Dated before it.", null, 2001), Item("Undated news", "Not dated.", null, 0));
+            WriteAnnouncements();
             WriteFeed("PRIVONOR-Layers", Item("Roads", string.Join(" ", Enumerable.Repeat("Road centerlines.", 12)), WriteData("Roads.lyr", "Roads layer"), 2099));
             WriteFeed("PRIVONOR-Maps", Item("Overview", "The district.", WriteData("Overview.mxd", "Overview map"), 2001));
             WriteFeed("SECOND-Announcements", Item("Second news", "Of the second district.", null, 2001));
@@ -70,6 +69,15 @@ namespace EGISGatewayAddIn.Tests
         {
             Thread.Sleep(600);
             Application.DoEvents();
+        }
+
+        /// <summary>
+        /// The first district's announcements: one dated after the last use, one before, one undated.
+        /// </summary>
+        public void WriteAnnouncements()
+        {
+            WriteFeed("PRIVONOR-Announcements", Item("Future news", "Dated after the last use.", null, 2099),
+                Item("Old news", "Dated before it.", null, 2001), Item("Undated news", "Not dated.", null, 0));
         }
 
         public void WriteFeed(string name, params string[] items)

@@ -86,8 +86,7 @@ namespace EGISGatewayAddIn.Tests
             }
             finally
             {
-                m_Host.WriteFeed("PRIVONOR-Announcements", Host.Item("Future news", "Dated after the last use.", null, 2099),
-                    Host.Item("Old news", "Dated before it.", null, 2001), Host.Item("Undated news", "Not dated.", null, 0));
+                m_Host.WriteAnnouncements();
                 Boxes.Close(() => Options.DropDownItems["mnuRefreshContent"].PerformClick());
             }
         }
