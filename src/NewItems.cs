@@ -74,6 +74,7 @@ namespace EGISGatewayAddIn
                 // Written and parsed with the current culture. A culture change between sessions
                 // makes parsing fail and fall back to 1900.
                 key.SetValue(REG_KEY_VALUE_NAME_LAST_USED, DateTime.Now.ToString());
+                key.Close();
             }
             catch { } //prevent failures
         }
@@ -93,6 +94,7 @@ namespace EGISGatewayAddIn
             {
                 date = DateTime.Parse("1/1/1900");
             }
+            if (key != null) key.Close();
             return date;
 
         }

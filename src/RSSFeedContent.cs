@@ -225,6 +225,7 @@ namespace EGISGatewayAddIn
                     RegistryKey keyRSS = Registry.CurrentUser.CreateSubKey(REG_KEY_RSS);
                     // Stored per user so that GetInitialDistrict restores it next session.
                     keyRSS.SetValue(REG_KEY_VALUE_NAME_DEFAULT_SERVER, value);
+                    keyRSS.Close();
                 }
                 catch (Exception fError)
                 {
@@ -310,8 +311,7 @@ namespace EGISGatewayAddIn
                 List<string> myList = m_URLs_Dict[m_currentDistrictServer];
                 strURL = myList[myindex];
 
-                // A config line that fails the pattern is stored with an empty server name and
-                // empty URLs. For that entry the built-in default is used.
+                // An empty URL falls back to the built-in default.
                 if (strURL == "")
                 {
                     strURL = defaultURL;
@@ -344,6 +344,7 @@ namespace EGISGatewayAddIn
                     catch
                     {
                     }
+                    keyRSS.Close();
                 }
                 // A missing key, missing value or non-string value all fall back to
                 // DEFAULT_SERVER.
@@ -384,6 +385,7 @@ namespace EGISGatewayAddIn
 
         private void LoadFeedInformation()
         {
+            TextReader tr = null;
             try
             {
                 m_URLs_Dict = new Dictionary<string, List<string>>();
@@ -393,7 +395,7 @@ namespace EGISGatewayAddIn
                 // The file sits in a config folder beside the assembly. Its first line is a header
                 // and is skipped.
                 string CSV_Config_FullPath = GenUtil.AssemblyDirectory + "/config/config.csv";
-                TextReader tr = new StreamReader(CSV_Config_FullPath);
+                tr = new StreamReader(CSV_Config_FullPath);
                 bool FirstLine = true;
                 while ((sLine = tr.ReadLine()) != null)
                 {
@@ -405,6 +407,8 @@ namespace EGISGatewayAddIn
                     {
                         System.Text.RegularExpressions.Regex theReg = new System.Text.RegularExpressions.Regex("^\\s*\"\\s*(.+)\\s*\"\\s*,\\s*\"\\s*(.+)\\s*\"\\s*,\\s*\"\\s*(.+)\\s*\"\\s*,\\s*\"\\s*(.+)\\s*\"\\s*$");
                         System.Text.RegularExpressions.Match myMatch = theReg.Match(sLine);
+                        // A blank or malformed line is skipped.
+                        if (!myMatch.Success) continue;
                         string ServerName = myMatch.Groups[1].Value;
                         string ColVal1 = myMatch.Groups[2].Value;
                         string ColVal2 = myMatch.Groups[3].Value;
@@ -414,18 +418,21 @@ namespace EGISGatewayAddIn
                         myURLsList.Add(ColVal1);
                         myURLsList.Add(ColVal2);
                         myURLsList.Add(ColVal3);
-                        // Add throws on a duplicate server name, including a second non-matching
-                        // line. The catch then stops loading, so only the rows before it are kept.
+                        // Add throws on a duplicate server name. The catch then stops loading, so
+                        // only the rows before it are kept.
                         m_URLs_Dict.Add(ServerName, myURLsList);
                         // Keeps file order for the server list.
                         m_DistrictServerNames.Add(ServerName);
                     }
                 }
-                tr.Close();
             }
             catch (Exception fError)
             {
                 GenUtil.ShowError(fError);
+            }
+            finally
+            {
+                if (tr != null) tr.Close();
             }
         }
 

@@ -12,10 +12,11 @@ namespace EGISGatewayAddIn
         /// variable on each call.
         /// </summary>
         private string m_tempName;
+        // One generator for all instances, so names made within one clock tick still differ.
+        private static Random rnd = new Random();
         //To use, define a string and pass it the file name like so:   Dim MyTempFile As New TempFile("myTimeCrazyFilename", "mdb")
         public TempFile(string BaseName, string Extension)
         {
-            Random rnd = new Random();
             // Adds a random number up to Int32.MaxValue, so base "Map" with extension "mdb" gives
             // a name such as "Map123456.mdb".
             string MyRandomNum = ((int)(rnd.NextDouble() * Int32.MaxValue)).ToString();
