@@ -37,8 +37,8 @@ namespace EGISGatewayAddIn
 
         private void InitTextLabels()
         {
-            System.Reflection.Assembly nyAssembly = System.Reflection.Assembly.GetExecutingAssembly();
-            System.Reflection.AssemblyName myAssemblyName = nyAssembly.GetName();
+            System.Reflection.Assembly myAssembly = System.Reflection.Assembly.GetExecutingAssembly();
+            System.Reflection.AssemblyName myAssemblyName = myAssembly.GetName();
             System.Version version = myAssemblyName.Version;
             string strVersionNumber = version.ToString();
             this.lblVersion.Text = "Version: " + strVersionNumber;
