@@ -221,7 +221,6 @@ namespace EGISGatewayAddIn
                     // channels are not cleared here, so callers must call ClearFeeds to read the
                     // new server's feeds.
                     m_currentDistrictServer = value;
-                    const string REG_KEY_RSS = @"Software\\PRIVONOR\SELLANO EGIS Gateway\RSS";
                     RegistryKey keyRSS = Registry.CurrentUser.CreateSubKey(REG_KEY_RSS);
                     // Stored per user so that GetInitialDistrict restores it next session.
                     keyRSS.SetValue(REG_KEY_VALUE_NAME_DEFAULT_SERVER, value);
@@ -264,7 +263,6 @@ namespace EGISGatewayAddIn
                     // The failing URL is shown and null returned, so the caller marks the channel
                     // Failed.
                     MessageBox.Show("Failed to read the RSS feed: " + strRSSFeedURL);
-                    theFeed = null;
                     return null;
                 }
                 theChannel = this.ExtractChannelFromFeed(theFeed);
@@ -331,7 +329,6 @@ namespace EGISGatewayAddIn
             try
             {
                 string strDistrict = "";
-                const string REG_KEY_RSS = @"Software\\PRIVONOR\SELLANO EGIS Gateway\RSS";
                 RegistryKey keyRSS = Registry.CurrentUser.OpenSubKey(REG_KEY_RSS, false);
                 if (keyRSS != null)
                 {
